@@ -122,14 +122,14 @@ namespace mBookMaker
 			lbAbout.Text = "talberio\r\n\r\n随时随地  享受阅读\r\nmBookMaker Ver 1.0 \r\n\r\n手机电子图书文档制作/转换工具\r\n\r\n(C)版权所有 talberio 2005\r\n";
 
 			//set default cover file
-			iCoverFile = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Remove(0, 8)) + "\\cover.jpg";
+			iCoverFile = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "cover.jpg");
 
 			//lbAbout center
 			lbAbout.Left = (tabAbout.Width - lbAbout.Width)/2;
 
 			//set textbox of save file
 
-			tbSaveTo.Text = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Remove(0, 8));
+			tbSaveTo.Text = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
 			
 			//listbox add sample
 			object[] chaps = {"<添加目录标题...>"};
@@ -188,7 +188,7 @@ namespace mBookMaker
 			this.lbDefCover = new System.Windows.Forms.Label();
 			this.btDefCover = new System.Windows.Forms.Button();
 			this.btSelCover = new System.Windows.Forms.Button();
-			this.pbPreview = new System.Windows.Forms.PictureBox();
+			this.pbPreview = new PreviewPictureBox();
 			this.tabText = new System.Windows.Forms.TabPage();
 			this.btPaste = new System.Windows.Forms.Button();
 			this.lbModified = new System.Windows.Forms.Label();
@@ -970,7 +970,7 @@ namespace mBookMaker
 					File.Delete(iCoverFile + ".tmp");
 				}
 
-				if (iCoverFile == (Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Remove(0, 8)) + "\\cover.jpg"))
+				if (iCoverFile == (Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "cover.jpg")))
 				{
 					myCover = Image.FromFile(iCoverFile);
 				
@@ -1094,7 +1094,7 @@ namespace mBookMaker
 			if (tabs.TabPages[tabs.SelectedIndex].Text == "4-确认制作")
 			{
 
-				if (!File.Exists(iCoverFile + ".tmp") && iCoverFile == (Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Remove(0, 8)) + "\\cover.jpg"))
+				if (!File.Exists(iCoverFile + ".tmp") && iCoverFile == (Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "cover.jpg")))
 				{
 					myCover = Image.FromFile(iCoverFile);
 				
@@ -1301,7 +1301,7 @@ namespace mBookMaker
 		private void btDefCover_Click(object sender, System.EventArgs e)
 		{
 			
-			iCoverFile = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().CodeBase.Remove(0, 8)) + "\\cover.jpg";
+			iCoverFile = Path.Combine(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "cover.jpg");
 
 			if (pbPreview.Width < 176)
 			{
@@ -1434,7 +1434,7 @@ namespace mBookMaker
 			{
 				if (tbText.SelectionLength > 0)
 				{
-					tbText.Text.Remove(tbText.SelectionStart, tbText.SelectionLength);
+					tbText.SelectedText = "";
 				}
 				
 				tbText.Text = tbText.Text.Insert(tbText.SelectionStart, (string)mData.GetData(DataFormats.Text));
