@@ -14,6 +14,16 @@ namespace mBookMaker.Tests
 			return new ArrayList(myList.Items).ToArray();
 		}
 
+		//依次在输入框里输入每一个标题，再点击按钮
+		static void Type(mBookMaker myForm, TextBox myBox, string myHandler, params string[] myTexts)
+		{
+			foreach (string myText in myTexts)
+			{
+				myBox.Text = myText;
+				Call(myForm, myHandler);
+			}
+		}
+
 		[Fact]
 		public void StartFillsListsSaveFolderAndDefaultCover()
 		{
@@ -47,14 +57,9 @@ namespace mBookMaker.Tests
 			ListBox myList = Get<ListBox>(myForm, "lbChapters");
 			TextBox myTitle = Get<TextBox>(myForm, "tbCurrChapStr");
 			ArrayList myTexts = Get<ArrayList>(myForm, "iChapter");
-			foreach (string myName in new string[] {"A", "B"})
-			{
-				myTitle.Text = myName;
-				Call(myForm, "btAddChap_Click");
-			}
+			Type(myForm, myTitle, "btAddChap_Click", "A", "B");
 			myList.SelectedIndex = 0;
-			myTitle.Text = "C";
-			Call(myForm, "btAddChap_Click");
+			Type(myForm, myTitle, "btAddChap_Click", "C");
 			Assert.Equal(new object[] {"A", "C", "B"}, Items(myList));
 			Assert.Equal(1, myList.SelectedIndex);
 
@@ -62,8 +67,7 @@ namespace mBookMaker.Tests
 			myTexts[1] = "c";
 			myTexts[2] = "b";
 			myList.SelectedIndex = 2;
-			myTitle.Text = "B2";
-			Call(myForm, "btRenChap_Click");
+			Type(myForm, myTitle, "btRenChap_Click", "B2");
 			myList.SelectedIndex = 1;
 			Call(myForm, "btDelChap_Click");
 			Assert.Equal(new object[] {"A", "B2"}, Items(myList));
@@ -83,16 +87,10 @@ namespace mBookMaker.Tests
 
 			ListBox myList = Get<ListBox>(myForm, "lbMhChapters");
 			TextBox myTitle = Get<TextBox>(myForm, "tbMhCurrChapStr");
-			foreach (string myName in new string[] {"C1", "C3"})
-			{
-				myTitle.Text = myName;
-				Call(myForm, "btMhAddChap_Click");
-			}
+			Type(myForm, myTitle, "btMhAddChap_Click", "C1", "C3");
 			myList.SelectedIndex = 0;
-			myTitle.Text = "C2";
-			Call(myForm, "btMhAddChap_Click");
-			myTitle.Text = "C2b";
-			Call(myForm, "btMhRenChap_Click");
+			Type(myForm, myTitle, "btMhAddChap_Click", "C2");
+			Type(myForm, myTitle, "btMhRenChap_Click", "C2b");
 			myList.SelectedIndex = 0;
 			Call(myForm, "btMhDelChap_Click");
 			Assert.Equal(new object[] {"C2b", "C3"}, Items(myList));
@@ -124,8 +122,7 @@ namespace mBookMaker.Tests
 
 			Get<ComboBox>(myForm, "cbType").SelectedIndex = 1;
 			Get<CheckBox>(myForm, "checkUserChap").Checked = true;
-			Get<TextBox>(myForm, "tbMhCurrChapStr").Text = "C1";
-			Call(myForm, "btMhAddChap_Click");
+			Type(myForm, Get<TextBox>(myForm, "tbMhCurrChapStr"), "btMhAddChap_Click", "C1");
 			object myChapter = Get<ArrayList>(myForm, "MHChapterArray")[0];
 			((ArrayList)myChapter.GetType().GetField("JpgFileNameArray").GetValue(myChapter)).AddRange(new string[] {"1.jpg", "2.jpg"});
 			Select(myForm, "tabInfo");
