@@ -196,8 +196,9 @@ namespace mBookMaker
 
 				if (File.Exists(myCover))
 				{
-					File.Copy(myCover, Path.Combine(iSaveTo, iInfo[0] + ".jpg"), true);
-					WriteData(0x82, 0x1000, File.ReadAllBytes(myCover));
+					byte[] myBytes = File.ReadAllBytes(myCover);
+					File.WriteAllBytes(Path.Combine(iSaveTo, iInfo[0] + ".jpg"), myBytes);
+					WriteData(0x82, 0x1000, myBytes);
 				}
 
 				WriteFunc(0x0C, 1, BitConverter.GetBytes((int)iWriter.BaseStream.Position + 9));
