@@ -67,20 +67,6 @@ namespace mBookMaker.Tests
 			Assert.True(Init(new ArrayList {"a"}, new ArrayList {"t"}, myDir));
 		}
 
-		//在文件夹里画几个不同颜色的小JPEG图片
-		static ArrayList Pictures(string myDir, int myCount)
-		{
-			ArrayList myFiles = new ArrayList();
-			for (int i = 0; i < myCount; i++)
-			{
-				Bitmap myBitmap = new Bitmap(40, 30);
-				Graphics.FromImage(myBitmap).Clear(Color.FromArgb(80 * i, 200, 100));
-				myFiles.Add(Path.Combine(myDir, i + ".jpg"));
-				myBitmap.Save((string)myFiles[i], ImageFormat.Jpeg);
-			}
-			return myFiles;
-		}
-
 		static ArrayList MakeComic(string myDir, ArrayList myStarts, ArrayList myTitles, ArrayList myPictures, bool myText)
 		{
 			UMD_GENEGINE theGen = new UMD_GENEGINE();

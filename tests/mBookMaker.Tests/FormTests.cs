@@ -72,6 +72,17 @@ namespace mBookMaker.Tests
 			Call(myForm, "btDelChap_Click");
 			Assert.Equal(new object[] {"A", "B2"}, Items(myList));
 			Assert.Equal(new object[] {"a", "b"}, myTexts.ToArray());
+
+			//改了内容的最后一章被删除后，选中前一章不再提示保存已删除的一章
+			Select(myForm, "tabText");
+			myList.SelectedIndex = 1;
+			TextBox myText = Get<TextBox>(myForm, "tbText");
+			myText.Text = "b2";
+			myText.Modified = true;
+			Call(myForm, "tbText_TextChanged");
+			Call(myForm, "btDelChap_Click");
+			Assert.Equal(new object[] {"a"}, myTexts.ToArray());
+			Assert.Equal("a", myText.Text);
 			myForm.Close();
 		}
 
@@ -98,11 +109,32 @@ namespace mBookMaker.Tests
 			Assert.Equal(2, myChapters.Count);
 			Assert.Equal("C2b", myChapters[0].GetType().GetField("ChapterStr").GetValue(myChapters[0]));
 
+			//不按文件名顺序添加的图片，删除选中的一个
+			ArrayList myPictures = Pictures(TempDir(), 3);
+			ListBox myFiles = Get<ListBox>(myForm, "lbJpgFile");
+			AddPictures(myForm, myPictures[2]);
+			AddPictures(myForm, myPictures[0], myPictures[1]);
+			myFiles.SelectedIndex = 0;
+			Call(myForm, "btJpgDel_Click");
+			Assert.Equal(new object[] {myPictures[1], myPictures[2]}, Items(myFiles));
+			Assert.Equal(Items(myFiles), ((ArrayList)myChapters[0].GetType().GetField("JpgFileNameArray").GetValue(myChapters[0])).ToArray());
+
 			myUseChap.Checked = false;
 			myUseText.Checked = true;
 			Assert.False(Get<Button>(myForm, "btMhAddChap").Enabled);
 			Assert.False(myUseChap.Enabled);
-			Assert.True(Get<TextBox>(myForm, "tbMhText").Enabled);
+			TextBox myCaption = Get<TextBox>(myForm, "tbMhText");
+			Assert.True(myCaption.Enabled);
+
+			//分几次添加带说明文字的图片，文字跟着各自的图片
+			myCaption.Text = "二";
+			AddPictures(myForm, myPictures[2]);
+			AddPictures(myForm, myPictures[0]);
+			myFiles.SelectedIndex = 0;
+			myCaption.Text = "零";
+			AddPictures(myForm, myPictures[1]);
+			Assert.Equal(myPictures.ToArray(), Items(myFiles));
+			Assert.Equal(new object[] {"零", "零", "二"}, Get<ArrayList>(myForm, "MHChapterTextArray").ToArray());
 			myForm.Close();
 		}
 

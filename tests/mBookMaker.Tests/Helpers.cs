@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
@@ -50,6 +52,40 @@ namespace mBookMaker.Tests
 			myTextBox.Modified = true;
 			Call(myForm, "tbText_TextChanged");
 			Select(myForm, "tabInfo");
+		}
+
+		//在文件夹里画几个不同颜色的小JPEG图片
+		public static ArrayList Pictures(string myDir, int myCount)
+		{
+			ArrayList myFiles = new ArrayList();
+			for (int i = 0; i < myCount; i++)
+			{
+				Bitmap myBitmap = new Bitmap(40, 30);
+				Graphics.FromImage(myBitmap).Clear(Color.FromArgb(80 * i, 200, 100));
+				myFiles.Add(Path.Combine(myDir, i + ".jpg"));
+				myBitmap.Save((string)myFiles[i], ImageFormat.Jpeg);
+			}
+			return myFiles;
+		}
+
+		//点击“添加”，在打开文件对话框里像用户一样输入这些文件名并点击“打开”
+		public static void AddPictures(mBookMaker myForm, params object[] myFiles)
+		{
+			OpenFileDialog myDialog = Get<OpenFileDialog>(myForm, "dlgOpenFile");
+			Button myOpen = (Button)typeof(FileDialog).GetField("openSaveButton", Private).GetValue(myDialog);
+			EventHandler myIdle = null;
+			myIdle = delegate
+			{
+				//主窗体被禁用时对话框已经开始运行
+				if (myOpen.Visible && !myForm.Enabled)
+				{
+					Application.Idle -= myIdle;
+					((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", Private).GetValue(myDialog)).Text = "\"" + string.Join("\" \"", myFiles) + "\"";
+					myOpen.PerformClick();
+				}
+			};
+			Application.Idle += myIdle;
+			Call(myForm, "btJpgAdd_Click");
 		}
 
 		public static string TempDir()

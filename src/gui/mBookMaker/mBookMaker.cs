@@ -1369,6 +1369,9 @@ namespace mBookMaker
 			{
 				int myIndex = lbChapters.SelectedIndex;
 
+				//unsaved changes go with the deleted chapter
+				lbModified.Visible = false;
+
 				lbChapters.Items.RemoveAt(myIndex);
 				iChapter.RemoveAt(myIndex);
 
@@ -1755,18 +1758,24 @@ namespace mBookMaker
 
 				for (int i = 0; i < dlgOpenFile.FileNames.Length; i++)
 				{
+					//列表框按文件名排序，找出图片在列表中的位置，目录和文字数组也放在同一位置
+					int myPos = 0;
+					while (myPos < lbJpgFile.Items.Count && string.Compare((string)lbJpgFile.Items[myPos], dlgOpenFile.FileNames[i]) <= 0)
+					{
+						myPos++;
+					}
 
 					if (checkUserChap.Checked && lbMhChapters.Items.Count > 0)
 					{
 						int myIndex = lbMhChapters.SelectedIndex;
 						MHChapter mh = (MHChapter)MHChapterArray[myIndex];
-						mh.JpgFileNameArray.Add(dlgOpenFile.FileNames[i]);
+						mh.JpgFileNameArray.Insert(myPos, dlgOpenFile.FileNames[i]);
 
 					}
 
 					if (checkUserText.Checked)
 					{
-						MHChapterTextArray.Add(tbMhText.Text);
+						MHChapterTextArray.Insert(myPos, tbMhText.Text);
 					}
 					lbJpgFile.Items.Add(dlgOpenFile.FileNames[i]);
 				}
