@@ -31,7 +31,7 @@ namespace mBookMaker.Tests
 			string myCover = Get<string>(myForm, "iCoverFile");
 			string mResult;
 			UMD_GENEGINE theGen = new UMD_GENEGINE();
-			Assert.True(theGen.Initialize("测试书", "作者", myDate.Year.ToString(), myDate.Month.ToString(), myDate.Day.ToString(), Get<ComboBox>(myForm, "cbGender").Text, Get<TextBox>(myForm, "tbPublisher").Text, "DIY_GENERATED", myCover, 123456789, myDir, ref myChapter, ref myChapStr, out mResult), mResult);
+			Assert.True(theGen.Initialize("测试书", "作者", myDate.Year.ToString(), myDate.Month.ToString(), myDate.Day.ToString(), Get<ComboBox>(myForm, "cbGenre").Text, Get<TextBox>(myForm, "tbPublisher").Text, "DIY_GENERATED", myCover, 123456789, myDir, ref myChapter, ref myChapStr, out mResult), mResult);
 			Assert.True(theGen.Make(ref myBar, out mResult), mResult);
 
 			ArrayList myBlocks = ReadBlocks(Path.Combine(myDir, "测试书.umd"));

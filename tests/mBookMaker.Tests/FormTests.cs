@@ -28,7 +28,7 @@ namespace mBookMaker.Tests
 		public void StartFillsListsSaveFolderAndDefaultCover()
 		{
 			mBookMaker myForm = new mBookMaker();
-			Assert.Equal(18, Get<ComboBox>(myForm, "cbGender").Items.Count);
+			Assert.Equal(18, Get<ComboBox>(myForm, "cbGenre").Items.Count);
 			Assert.Equal(2, Get<ComboBox>(myForm, "cbType").Items.Count);
 			Assert.True(Directory.Exists(Get<TextBox>(myForm, "tbSaveTo").Text));
 			Assert.True(File.Exists(Get<string>(myForm, "iCoverFile")));

@@ -32,7 +32,7 @@ namespace mBookMaker
 		//===================================================================
 
 		//初始化普通书生成引擎
-		public bool Initialize(string title, string author, string year, string month, string day, string gender, string publisher, string vendor, string coverFile, int contentID, string saveTo, ref ArrayList chapters, ref ArrayList chapStrs, out string result)
+		public bool Initialize(string title, string author, string year, string month, string day, string genre, string publisher, string vendor, string coverFile, int contentID, string saveTo, ref ArrayList chapters, ref ArrayList chapStrs, out string result)
 		{
 			if (chapters.Count <= 0)
 			{
@@ -47,11 +47,11 @@ namespace mBookMaker
 			}
 
 			iChapter = chapters;
-			return SetInfo(new string[] {title, author, year, month, day, gender, publisher, vendor}, coverFile, contentID, saveTo, chapStrs, out result);
+			return SetInfo(new string[] {title, author, year, month, day, genre, publisher, vendor}, coverFile, contentID, saveTo, chapStrs, out result);
 		}
 
 		//初始化漫画书生成引擎
-		public bool MHInitialize(string title, string author, string year, string month, string day, string gender, string publisher, string vendor, string coverFile, int contentID, string saveTo, ref ArrayList starts, ref ArrayList titles, ref ArrayList pictures, out string result)
+		public bool MHInitialize(string title, string author, string year, string month, string day, string genre, string publisher, string vendor, string coverFile, int contentID, string saveTo, ref ArrayList starts, ref ArrayList titles, ref ArrayList pictures, out string result)
 		{
 			if (pictures.Count <= 0)
 			{
@@ -76,7 +76,7 @@ namespace mBookMaker
 
 			iStarts = starts;
 			iPictures = pictures;
-			return SetInfo(new string[] {title, author, year, month, day, gender, publisher, vendor}, coverFile, contentID, saveTo, titles, out result);
+			return SetInfo(new string[] {title, author, year, month, day, genre, publisher, vendor}, coverFile, contentID, saveTo, titles, out result);
 		}
 
 		private bool SetInfo(string[] info, string coverFile, int contentID, string saveTo, ArrayList titles, out string result)

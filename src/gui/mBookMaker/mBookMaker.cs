@@ -25,7 +25,7 @@ namespace mBookMaker
 		private System.Windows.Forms.TextBox tbAuthor;
 		private System.Windows.Forms.TextBox tbPublisher;
 		private System.Windows.Forms.DateTimePicker dtpDate;
-		private System.Windows.Forms.ComboBox cbGender;
+		private System.Windows.Forms.ComboBox cbGenre;
 		private System.Windows.Forms.Button btOpenDir;
 		private System.Windows.Forms.Label lbInfo;
 		private System.Windows.Forms.TabPage tabCover;
@@ -99,13 +99,13 @@ namespace mBookMaker
 			iChapStr = new ArrayList(); //output chaptures string line
 
 			//作品类型列表设置
-			GENDERS = new string[] {"现代文学", "网络文学", "古代文学", "武侠小说", "外国文学", "外文原著", "生活读物", "电脑知识", "法律典籍", "科学教育", "金融财经", "体育故事", "情爱文学", "军事谋略", "历史轶闻", "地理风情", "哲学宗教", "其他类别"};
+			GENRES = new string[] {"现代文学", "网络文学", "古代文学", "武侠小说", "外国文学", "外文原著", "生活读物", "电脑知识", "法律典籍", "科学教育", "金融财经", "体育故事", "情爱文学", "军事谋略", "历史轶闻", "地理风情", "哲学宗教", "其他类别"};
 
-			foreach (string i in GENDERS)
+			foreach (string i in GENRES)
 			{
-				cbGender.Items.Add(i);
+				cbGenre.Items.Add(i);
 			}
-			cbGender.SelectedIndex = 0;
+			cbGenre.SelectedIndex = 0;
 
 			//图书类型列表设置
 
@@ -171,7 +171,7 @@ namespace mBookMaker
 			this.cbType = new System.Windows.Forms.ComboBox();
 			this.label7 = new System.Windows.Forms.Label();
 			this.btOpenDir = new System.Windows.Forms.Button();
-			this.cbGender = new System.Windows.Forms.ComboBox();
+			this.cbGenre = new System.Windows.Forms.ComboBox();
 			this.dtpDate = new System.Windows.Forms.DateTimePicker();
 			this.tbSaveTo = new System.Windows.Forms.TextBox();
 			this.tbPublisher = new System.Windows.Forms.TextBox();
@@ -262,7 +262,7 @@ namespace mBookMaker
 			this.tabInfo.Controls.Add(this.cbType);
 			this.tabInfo.Controls.Add(this.label7);
 			this.tabInfo.Controls.Add(this.btOpenDir);
-			this.tabInfo.Controls.Add(this.cbGender);
+			this.tabInfo.Controls.Add(this.cbGenre);
 			this.tabInfo.Controls.Add(this.dtpDate);
 			this.tabInfo.Controls.Add(this.tbSaveTo);
 			this.tabInfo.Controls.Add(this.tbPublisher);
@@ -308,13 +308,13 @@ namespace mBookMaker
 			this.btOpenDir.Text = "浏览";
 			this.btOpenDir.Click += new System.EventHandler(this.btOpenDir_Click);
 			// 
-			// cbGender
+			// cbGenre
 			// 
-			this.cbGender.Location = new System.Drawing.Point(120, 112);
-			this.cbGender.Name = "cbGender";
-			this.cbGender.Size = new System.Drawing.Size(112, 20);
-			this.cbGender.TabIndex = 12;
-			this.cbGender.Text = "现在文学";
+			this.cbGenre.Location = new System.Drawing.Point(120, 112);
+			this.cbGenre.Name = "cbGenre";
+			this.cbGenre.Size = new System.Drawing.Size(112, 20);
+			this.cbGenre.TabIndex = 12;
+			this.cbGenre.Text = "现在文学";
 			// 
 			// dtpDate
 			// 
@@ -1166,7 +1166,7 @@ namespace mBookMaker
 				lbCheckList.Items.Add(string.Format("书名标题：{0}", tbTitle.Text));
 				lbCheckList.Items.Add(string.Format("作　　者：{0}", tbAuthor.Text));
 				lbCheckList.Items.Add(string.Format("出版日期：{0}", dtpDate.Text));
-				lbCheckList.Items.Add(string.Format("体裁类型：{0}", cbGender.Text));
+				lbCheckList.Items.Add(string.Format("体裁类型：{0}", cbGenre.Text));
 				lbCheckList.Items.Add(string.Format("出版发行：{0}", tbPublisher.Text));
 
 				if (File.Exists(iCoverFile))
@@ -1452,7 +1452,7 @@ namespace mBookMaker
 		//Book Contents
 		private ArrayList iChapter;
 		private bool iModified;
-		private string[] GENDERS;
+		private string[] GENRES;
 		private int iLastSelected;
 		private int iType;
 		//====================
@@ -1538,7 +1538,7 @@ namespace mBookMaker
 
 			//初始化普通书生成引擎为白象格式UMD做准备
 			
-				if (!theGen.Initialize(tbTitle.Text, tbAuthor.Text, year, month, day, cbGender.Text, tbPublisher.Text, "DIY_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iChapter, ref iChapStr, out mResult))
+				if (!theGen.Initialize(tbTitle.Text, tbAuthor.Text, year, month, day, cbGenre.Text, tbPublisher.Text, "DIY_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iChapter, ref iChapStr, out mResult))
 			{
 				MessageBox.Show("初始化生成引擎错误：\n" + mResult, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				return;
@@ -1576,7 +1576,7 @@ namespace mBookMaker
 					}
 
 					//初始化漫画书生成引擎
-					if (!theGen.MHInitialize(tbTitle.Text, tbAuthor.Text,year,month,day, cbGender.Text, tbPublisher.Text, "SUN_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iMhArray,ref iMhTextArray, ref iMhJpgArray, out mResult))
+					if (!theGen.MHInitialize(tbTitle.Text, tbAuthor.Text,year,month,day, cbGenre.Text, tbPublisher.Text, "SUN_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iMhArray,ref iMhTextArray, ref iMhJpgArray, out mResult))
 				{
 					MessageBox.Show("初始化生成引擎错误：\n" + mResult, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					return;
@@ -1639,7 +1639,7 @@ namespace mBookMaker
 					}
 
 					//初始化漫画书生成引擎
-					if (!theGen.MHInitialize(tbTitle.Text, tbAuthor.Text, year, month, day, cbGender.Text, tbPublisher.Text, "SUN_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iMhChapterCountArray, ref iMhCaptionArray, ref iMhPicNameArray, out mResult))
+					if (!theGen.MHInitialize(tbTitle.Text, tbAuthor.Text, year, month, day, cbGenre.Text, tbPublisher.Text, "SUN_GENERATED", iCoverFile, myRandomInt, tbSaveTo.Text, ref iMhChapterCountArray, ref iMhCaptionArray, ref iMhPicNameArray, out mResult))
 					{
 						MessageBox.Show("初始化生成引擎错误：\n" + mResult, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						return;
