@@ -136,7 +136,7 @@ namespace mBookMaker
 			lbChapters.Items.AddRange(chaps);
 
 			//用于显示目录图片的浮动窗口的初始化
-			fromMhPreview = new MhPreview();
+			formMhPreview = new MhPreview();
 			//用于存放每一章目录的JPG文件的队列初始化
 			MHChapterArray = new ArrayList();
 			//用于存放每一个图片下方说明文字内容队列初始化
@@ -935,7 +935,7 @@ namespace mBookMaker
 		}
 
 		//===================================================================
-		private int iTotalen;
+		private int iTotalLen;
 		private ArrayList iChapStr;
 		private string iCoverFile;
 		private Image myCover;
@@ -943,7 +943,7 @@ namespace mBookMaker
 
 		private void tabs_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			iTotalen = 0;
+			iTotalLen = 0;
 			iChapStr.Clear();
 
 			//check the values of information sheet
@@ -1062,12 +1062,12 @@ namespace mBookMaker
 			//如果选中“3-目录图片”那么显示浮动目录预览窗口
 			if (tabs.TabPages[tabs.SelectedIndex].Text == "3-目录图片")
 			{
-				fromMhPreview.Show();
+				formMhPreview.Show();
 			}
 				//否则不显示窗口
 			else
 			{
-				fromMhPreview.Hide();
+				formMhPreview.Hide();
 			}
 
 			//choose modify value
@@ -1183,14 +1183,14 @@ namespace mBookMaker
 				{
 				lbCheckList.Items.Add(string.Format("章节目录：共（{0}）个", lbChapters.Items.Count));
 
-				iTotalen = 0;
+				iTotalLen = 0;
 				
 				if (lbChapters.Items.Count > 0 && iChapter.Count > 0)
 				{
 					for (int i = 0; i < lbChapters.Items.Count; i++)
 					{
 						lbCheckList.Items.Add(string.Format("第{0}章：（长度：{1} 字节）", i + 1, ((string)iChapter[i]).Length * 2));
-						iTotalen += (((string)(iChapter[i])).Length + 1) * 2;
+						iTotalLen += (((string)(iChapter[i])).Length + 1) * 2;
 
 						iChapStr.Add(lbChapters.Items[i]);
 
@@ -1199,7 +1199,7 @@ namespace mBookMaker
 					
 				}
 				lbCheckList.Items.Add(" ");
-				lbCheckList.Items.Add(string.Format("内容总长：{0} 字节", iTotalen));
+				lbCheckList.Items.Add(string.Format("内容总长：{0} 字节", iTotalLen));
 				lbCheckList.Items.Add(" ");
 				lbCheckList.Items.Add("准备制作...");
 				lbCheckList.Items.Add(" ");
@@ -1211,7 +1211,7 @@ namespace mBookMaker
 					{
 						lbCheckList.Items.Add(string.Format("章节目录：共（{0}）个", lbMhChapters.Items.Count));
 
-						iTotalen = 0;
+						iTotalLen = 0;
 
 						if (lbMhChapters.Items.Count > 0 && MHChapterArray.Count > 0)
 						{
@@ -1689,30 +1689,30 @@ namespace mBookMaker
 		{
 			this.Close();
 		}
-		private MhPreview fromMhPreview;
+		private MhPreview formMhPreview;
 		//===============================================================
 		//===============================================================
 		//===============================================================
 		
 		private void checkUserChap_CheckedChanged(object sender, System.EventArgs e)
 		{
-			bool usablen = false;
+			bool usable = false;
 
 			//如果选择使用目录，那么不使用图片说明文字
 			if (checkUserChap.Checked)
 			{
 				checkUserText.Checked = false;
-				usablen = true;
+				usable = true;
 			}
 
 			//设置目录相关控件是否可用
-			lbMhChapters.Enabled = usablen;
-			tbMhCurrChapStr.Enabled = usablen;
-			btMhAddChap.Enabled = usablen;
-			btMhRenChap.Enabled = usablen;
-			btMhDelChap.Enabled = usablen;
+			lbMhChapters.Enabled = usable;
+			tbMhCurrChapStr.Enabled = usable;
+			btMhAddChap.Enabled = usable;
+			btMhRenChap.Enabled = usable;
+			btMhDelChap.Enabled = usable;
 			
-			checkUserText.Enabled = !usablen;
+			checkUserText.Enabled = !usable;
 
 			tbMhText.Enabled = false;
 			
@@ -1726,14 +1726,14 @@ namespace mBookMaker
 
 			MHChapterTextArray.Clear();
 			lbJpgFile.Items.Clear();
-			bool usablen = false;
+			bool usable = false;
 
 			//如果选择使用图片说明文字，那么不使用章节目录
 			if (checkUserText.Checked)
 			{
 				checkUserChap.Checked = false;
 
-				usablen = true;
+				usable = true;
 			}
 
 			lbMhChapters.Enabled = false;
@@ -1742,8 +1742,8 @@ namespace mBookMaker
 			btMhRenChap.Enabled = false;
 			btMhDelChap.Enabled = false;
 
-			tbMhText.Enabled = usablen;
-			checkUserChap.Enabled = !usablen;
+			tbMhText.Enabled = usable;
+			checkUserChap.Enabled = !usable;
 		}
 
 		//增加JPG图片文件
@@ -1809,11 +1809,11 @@ namespace mBookMaker
 			}
 
 			//定义这个浮动窗口的属性
-			fromMhPreview.pbMhPreview.Image = Image.FromFile(str);
-			fromMhPreview.pbMhPreview.Width = fromMhPreview.pbMhPreview.Image.Width;
-			fromMhPreview.pbMhPreview.Height = fromMhPreview.pbMhPreview.Image.Height;
-			fromMhPreview.Width = fromMhPreview.pbMhPreview.Image.Width + 5;
-			fromMhPreview.Height = fromMhPreview.pbMhPreview.Image.Height + 20;
+			formMhPreview.pbMhPreview.Image = Image.FromFile(str);
+			formMhPreview.pbMhPreview.Width = formMhPreview.pbMhPreview.Image.Width;
+			formMhPreview.pbMhPreview.Height = formMhPreview.pbMhPreview.Image.Height;
+			formMhPreview.Width = formMhPreview.pbMhPreview.Image.Width + 5;
+			formMhPreview.Height = formMhPreview.pbMhPreview.Image.Height + 20;
 		}
 
 
@@ -1849,8 +1849,8 @@ namespace mBookMaker
 
 				if (checkUserChap.Checked && lbMhChapters.Items.Count > 0)
 				{
-					int myCapherIndex = lbMhChapters.SelectedIndex;
-					MHChapter mh = (MHChapter)MHChapterArray[myCapherIndex];
+					int myChapterIndex = lbMhChapters.SelectedIndex;
+					MHChapter mh = (MHChapter)MHChapterArray[myChapterIndex];
 					mh.JpgFileNameArray.RemoveAt(myIndex);
 			
 				}
