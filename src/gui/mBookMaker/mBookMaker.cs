@@ -1190,11 +1190,11 @@ namespace mBookMaker
 					for (int i = 0; i < lbChapters.Items.Count; i++)
 					{
 						lbCheckList.Items.Add(string.Format("第{0}章：（长度：{1} 字节）", i + 1, ((string)iChapter[i]).Length * 2));
-						iTotalLen += (((string)(iChapter[i])).Length + 1) * 2;
+						iTotalLen += (((string)iChapter[i]).Length + 1) * 2;
 
 						iChapStr.Add(lbChapters.Items[i]);
 
-						lbCheckList.Items.Add(string.Format("　　　　标题：{0}", (string)lbChapters.Items[i]));
+						lbCheckList.Items.Add(string.Format("　　　　标题：{0}", lbChapters.Items[i]));
 					}
 					
 				}
@@ -1219,7 +1219,7 @@ namespace mBookMaker
 							{
 								MHChapter mh = (MHChapter)MHChapterArray[i];
 								lbCheckList.Items.Add(string.Format("第{0}章：（共有：{1} 个图片）", i + 1, mh.JpgFileNameArray.Count));
-								lbCheckList.Items.Add(string.Format("　　　　标题：{0}", (string)mh.ChapterStr));
+								lbCheckList.Items.Add(string.Format("　　　　标题：{0}", mh.ChapterStr));
 							}
 						}
 
@@ -1570,8 +1570,7 @@ namespace mBookMaker
 					{
 						iMhArray.Add(i);
 						iMhTextArray.Add(MHChapterTextArray[i]);
-						string temp =  (string)lbJpgFile.Items[i];
-						iMhJpgArray.Add(temp);
+						iMhJpgArray.Add(lbJpgFile.Items[i]);
 
 					}
 
@@ -1630,10 +1629,7 @@ namespace mBookMaker
 						//根本不用分章节  统一处理
 						for (int j = 0; j < lbJpgFile.Items.Count; j++)
 						{
-							string temp =  (string)lbJpgFile.Items[j];
-							
-
-							iMhPicNameArray.Add(temp);
+							iMhPicNameArray.Add(lbJpgFile.Items[j]);
 
 						}
 					}
@@ -1942,9 +1938,7 @@ namespace mBookMaker
 
 				for (int i = 0; i < mh.JpgFileNameArray.Count; i++)
 				{
-					string str =  (string)mh.JpgFileNameArray[i];
-
-					lbJpgFile.Items.Add(str);
+					lbJpgFile.Items.Add(mh.JpgFileNameArray[i]);
 
 				}
 			}
